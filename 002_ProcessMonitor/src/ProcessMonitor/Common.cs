@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Elsalin.Utils;
 
 namespace ProcessMonitor
@@ -6,10 +7,15 @@ namespace ProcessMonitor
     public class Common
     {
         /// <summary>
-        /// Resolves to the folder of whichever executable is running, so the window and the service
-        /// each read the file next to their own executable.
+        /// Resolves to the folder of ProcessMonitor.exe itself, so the window and the service read
+        /// the same file, whichever host started the program.
         /// </summary>
-        public static string TaskFilePath = System.Windows.Forms.Application.StartupPath + "/TaskFile.dat";
+        public static string TaskFilePath = Path.GetDirectoryName(typeof(Common).Assembly.Location) + "/TaskFile.dat";
+
+        /// <summary>
+        /// 日志写入锁，监控线程共用
+        /// </summary>
+        private static readonly object writeLock = new object();
 
         /// <summary>
         /// 获得所有任务对象列表
@@ -17,7 +23,11 @@ namespace ProcessMonitor
         /// <returns></returns>        
         public static List<Task> GetTasks()
         {
-            return null;
+            if (!File.Exists(TaskFilePath))
+            {
+                return new List<Task>();
+            }
+            return XmlHelper.XmlToObjList<Task>(File.ReadAllText(TaskFilePath), "Tasks", "Task");
         }
 
         /// <summary>
@@ -27,11 +37,19 @@ namespace ProcessMonitor
         /// <returns></returns>
         public static bool SaveTask(List<Task> t)
         {
-            return true;
+            return XmlHelper.SaveListToXml<Task>(t, "Tasks", "Task", TaskFilePath);
         }
 
+        /// <summary>
+        /// 追加一行日志到TaskFile.dat旁的filename.log
+        /// </summary>
         public static void WriteMsg(string msg, string filename)
         {
+            string logPath = Path.Combine(Path.GetDirectoryName(TaskFilePath), filename + ".log");
+            lock (writeLock)
+            {
+                File.AppendAllText(logPath, msg + System.Environment.NewLine);
+            }
         }
     }
 }
