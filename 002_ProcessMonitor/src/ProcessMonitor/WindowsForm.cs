@@ -243,7 +243,8 @@ namespace ProcessMonitor
             this.Column5,
             this.Column6,
             this.Column7});
-            this.Grd.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.Grd.Location = new System.Drawing.Point(6, 20);
+            this.Grd.Size = new System.Drawing.Size(748, 350);
             this.Grd.Name = "Grd";
             this.Grd.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.Grd_CellContentClick);
             // 
