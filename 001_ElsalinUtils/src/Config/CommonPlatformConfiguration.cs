@@ -4,6 +4,8 @@
  * empty LoadServers) decide what happens.
  */
 using System.Configuration;
+using System.IO;
+using System.Web;
 using Elsalin.Utils.Config.Politics;
 using Elsalin.Utils.Config.Session;
 using Elsalin.Utils.Config.SQLSecurity;
@@ -36,6 +38,20 @@ namespace Elsalin.Utils.Config
         public static SessionConfig GetSessionConfig()
         {
             return GetSection<SessionConfig>("SessionConfig");
+        }
+
+        /// <summary>
+        /// A path that starts with ~/ names a file or folder inside the web application; any other
+        /// path or address stays as it is. Works outside the request too, as on the URL cache's pool
+        /// thread.
+        /// </summary>
+        internal static string MapPath(string path)
+        {
+            if (path.StartsWith("~/") && HttpRuntime.AppDomainAppPath != null)
+            {
+                return Path.Combine(HttpRuntime.AppDomainAppPath, path.Substring(2));
+            }
+            return path;
         }
 
         private static T GetSection<T>(string sectionName) where T : ConfigurationSection, new()

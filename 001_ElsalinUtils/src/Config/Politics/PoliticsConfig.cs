@@ -8,12 +8,12 @@ namespace Elsalin.Utils.Config.Politics
     public class PoliticsConfig : ConfigurationSection
     {
         /// <summary>
-        /// 敏感词文件的路径或地址
+        /// 敏感词文件的路径或地址；~/开头为网站内的文件
         /// </summary>
         [ConfigurationProperty("ConfigFile", DefaultValue = "")]
         public string ConfigFile
         {
-            get { return (string)this["ConfigFile"]; }
+            get { return CommonPlatformConfiguration.MapPath((string)this["ConfigFile"]); }
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Elsalin.Utils.Config.UrlCache
         [ConfigurationProperty("HtmlStoragePath", DefaultValue = "")]
         public string HtmlStoragePath
         {
-            get { return (string)this["HtmlStoragePath"]; }
+            get { return CommonPlatformConfiguration.MapPath((string)this["HtmlStoragePath"]); }
         }
 
         [ConfigurationProperty("UrlCachePages", IsDefaultCollection = false)]

@@ -50,7 +50,7 @@ namespace Elsalin.Utils.Config.UrlCache
         [ConfigurationProperty("HtmlStoragePath", DefaultValue = "")]
         public string HtmlStoragePath
         {
-            get { return (string)this["HtmlStoragePath"]; }
+            get { return CommonPlatformConfiguration.MapPath((string)this["HtmlStoragePath"]); }
         }
 
         /// <summary>
