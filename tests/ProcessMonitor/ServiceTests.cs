@@ -160,13 +160,24 @@ namespace Tests.ProcessMonitor
         }
 
         [Fact]
-        public void ServiceWatch_ReachesServiceManagerAndStop_Logs()
+        public void ServiceWatch_ReachesServiceManager()
         {
             using (ServiceHost host = new ServiceHost())
             {
                 host.Start(new List<Task> { Watch(1, "pmsvc", "/nonexistent/pmsvc.exe", 0, 0, "0", 1) });
                 // Mono's ServiceController has no service manager on Linux: the pass fails into the retry.
                 Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("线程异常"), 20));
+                Assert.Contains("not implemented", host.Log("ProcessOneLogs.log"));
+            }
+        }
+
+        [Fact]
+        public void ServiceStop_Logs()
+        {
+            using (ServiceHost host = new ServiceHost())
+            {
+                host.Start(new List<Task>());
+                Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("进程开启监控START"), 20));
                 host.Stop();
                 Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("进程监控服务终止"), 10));
             }
