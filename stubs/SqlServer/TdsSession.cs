@@ -295,16 +295,13 @@ namespace SqlServerStandIn
             for (int i = 0; i < reader.FieldCount; i++)
             {
                 string declared = (reader.GetDataTypeName(i) ?? "").ToUpperInvariant();
-                kinds[i] = declared.Contains("BIGINT") ? 'l' : declared.Contains("INT") ? 'i' : declared.Contains("DATE") || declared.Contains("TIME") ? 'd'
-                    : declared.Contains("REAL") || declared.Contains("FLOA") || declared.Contains("DOUB") ? 'f' : 's';
+                kinds[i] = declared.Contains("INT") ? 'i' : declared.Contains("DATE") || declared.Contains("TIME") ? 'd' : 's';
                 w.Write(0);
                 w.Write((ushort)0x0001);
                 switch (kinds[i])
                 {
                     case 'i': w.Write(new byte[] { 0x26, 4 }); break;
-                    case 'l': w.Write(new byte[] { 0x26, 8 }); break;
                     case 'd': w.Write(new byte[] { 0x6F, 8 }); break;
-                    case 'f': w.Write(new byte[] { 0x6D, 8 }); break;
                     default: w.Write((byte)0xE7); w.Write((ushort)0xFFFF); w.Write(Collation); break;
                 }
                 w.Write(BVarChar(reader.GetName(i)));
@@ -341,14 +338,6 @@ namespace SqlServerStandIn
                 case 'i':
                     w.Write((byte)4);
                     w.Write(Convert.ToInt32(value, CultureInfo.InvariantCulture));
-                    break;
-                case 'l':
-                    w.Write((byte)8);
-                    w.Write(Convert.ToInt64(value, CultureInfo.InvariantCulture));
-                    break;
-                case 'f':
-                    w.Write((byte)8);
-                    w.Write(Convert.ToDouble(value, CultureInfo.InvariantCulture));
                     break;
                 case 'd':
                     DateTime time = Convert.ToDateTime(value, CultureInfo.InvariantCulture);
