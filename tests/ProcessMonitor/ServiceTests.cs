@@ -167,7 +167,7 @@ namespace Tests.ProcessMonitor
                 host.Start(new List<Task> { Watch(1, "pmsvc", "/nonexistent/pmsvc.exe", 0, 0, "0", 1) });
                 // Mono's ServiceController has no service manager on Linux: the pass fails into the retry.
                 Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("线程异常"), 20));
-                Assert.Contains("not implemented", host.Log("ProcessOneLogs.log"));
+                Assert.Contains(":线程异常，原因：The method or operation is not implemented.", host.Log("ProcessOneLogs.log"));
             }
         }
 

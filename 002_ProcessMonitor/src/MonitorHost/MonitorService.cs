@@ -148,7 +148,7 @@ Task t = (Task)o;
                 }
                 catch (Exception e) {
                     Common.WriteMsg(
-                        string.Format("{0}-{1}:线程异常，原因：{2}「「「「「「「「「「「「「「「「「「线程异常URGENT」」」「「」」」」」」「「」」」「「」」", t.ProcessName,e.Message,DateTime.Now),"ProcessOneLogs");                    
+                        string.Format("{0}-{1}:线程异常，原因：{2}「「「「「「「「「「「「「「「「「「线程异常URGENT」」」「「」」」」」」「「」」」「「」」", t.ProcessName,DateTime.Now,e.Message),"ProcessOneLogs");                    
                     // After any failure the thread waits 300,000 ms (five minutes) instead of
                     // Timer, then retries the whole pass.
                     Thread.Sleep(300000);
