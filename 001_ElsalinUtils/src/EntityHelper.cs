@@ -37,20 +37,21 @@ namespace Elsalin.Utils
                     for (int j = 0; j < PropertyOtherT.Length; j++)
                     {
                         // Names match case-sensitively, and the first source property with that
-                        // name wins. Example: a target int Age and a source string Age of "42"
-                        // give 42 through Convert.ChangeType.
-                        if (PropertyT[i].Name == PropertyOtherT[j].Name)
+                        // name wins; target properties without a setter are passed over. Example:
+                        // a target int Age and a source string Age of "42" give 42 through
+                        // Convert.ChangeType, and so does a target int? Age.
+                        if (PropertyT[i].Name == PropertyOtherT[j].Name && PropertyT[i].CanWrite)
                         {
                             try
                             {
-                                PropertyT[i].SetValue(t, Convert.ChangeType(PropertyOtherT[j].GetValue(other_t, null), PropertyT[i].PropertyType), null);
+                                PropertyT[i].SetValue(t, Convert.ChangeType(PropertyOtherT[j].GetValue(other_t, null), Nullable.GetUnderlyingType(PropertyT[i].PropertyType) ?? PropertyT[i].PropertyType), null);
                             }
                             catch
                             {
                                 // Any failed conversion or assignment ends up here. That includes
                                 // a null source value bound for a value type, which
-                                // Convert.ChangeType rejects. This fallback assignment sits
-                                // outside the try, so its own exception reaches the caller.
+                                // Convert.ChangeType rejects; the target then gets null or its
+                                // type's default.
                                 PropertyT[i].SetValue(t, null, null);
                             }
                             break;

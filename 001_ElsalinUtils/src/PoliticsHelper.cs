@@ -1,10 +1,10 @@
 /*
  * Checks, rewrites or highlights text against a list of regular expressions read from an XML
  * document whose location is fixed once in the static constructor. Abuse, AbuseReplace and
- * AbuseReplaceWithColor each load that document through the same ASP.NET cache entry and walk its
- * /abuses/abuse elements, treating each element's text as a pattern. Their catch blocks swallow
- * every failure, so a missing HttpContext, an unreachable file or an invalid pattern leaves the
- * input unflagged or unchanged from that point on. The alert methods call
+ * AbuseReplaceWithColor each load that document through the same ASP.NET cache entry, inside a
+ * request or not, and walk its /abuses/abuse elements, treating each element's text as a pattern.
+ * An unreachable file or an invalid pattern throws ApplicationException, so no input is passed as
+ * clean or as censored when the list could not be applied. The alert methods call
  * ScriptHelper.ShowAlertScript only when a check succeeds. The ByPattern pair uses a
  * caller-supplied pattern instead of the list.
  */
@@ -90,16 +90,16 @@ namespace Elsalin.Utils {
         public static bool Abuse(string sentence, bool ignoreCase) {
             try {
                 XPathDocument doc;
-                HttpContext context = HttpContext.Current;
+                Cache cache = HttpRuntime.Cache;
 
                 // The parsed document is cached under CACHEKEY with an absolute expiry one hour
                 // after loading and no sliding expiry, so edits to the file appear only after that
                 // hour runs out.
-                if (context.Cache.Get(CACHEKEY) == null) {
+                if (cache.Get(CACHEKEY) == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    context.Cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
+                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
                 } else {
-                    doc = (XPathDocument)context.Cache[CACHEKEY];
+                    doc = (XPathDocument)cache[CACHEKEY];
                 }
 
                 XPathNavigator nav = doc.CreateNavigator();
@@ -114,13 +114,13 @@ namespace Elsalin.Utils {
                     else
                         m = Regex.Match(sentence, myIter.Current.Value);
                     // The scan stops at the first matching pattern. A pattern that fails to
-                    // compile throws, the catch ends the scan without trying later patterns, and
-                    // the method returns false.
+                    // compile throws to the caller.
                     if (m.Success)
                         return true;
                 }
 
-            } catch {
+            } catch (Exception ex) {
+                throw new ApplicationException("敏感词文件读取或匹配失败：" + SENSITIVEWORDFILEURL, ex);
             }
             return false;
         }
@@ -138,8 +138,7 @@ namespace Elsalin.Utils {
         /// <param name="message">要提示的提示语</param>
         /// <param name="ignoreCase">是否忽略大小写</param>
         public static void AbuseAlert(string sentence, string message, bool ignoreCase) {
-            // Nothing is shown when Abuse returns false, which includes every case where the list
-            // could not be loaded.
+            // Nothing is shown when Abuse returns false; a list that could not be loaded throws.
             if (Abuse(sentence, ignoreCase)) {
                 ScriptHelper.ShowAlertScript(message);
             }
@@ -155,13 +154,13 @@ namespace Elsalin.Utils {
         public static string AbuseReplace(string sentence, string replacement, bool ignoreCase) {
             try {
                 XPathDocument doc;
-                HttpContext context = HttpContext.Current;
+                Cache cache = HttpRuntime.Cache;
 
-                if (context.Cache.Get(CACHEKEY) == null) {
+                if (cache.Get(CACHEKEY) == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    context.Cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
+                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
                 } else {
-                    doc = (XPathDocument)context.Cache[CACHEKEY];
+                    doc = (XPathDocument)cache[CACHEKEY];
                 }
                 XPathNavigator nav = doc.CreateNavigator();
                 XPathNodeIterator myIter = nav.Select("/abuses/abuse");
@@ -176,10 +175,11 @@ namespace Elsalin.Utils {
                         sentence = Regex.Replace(sentence, myIter.Current.Value, replacement);
                     }
                 }
-            } catch {
+            } catch (Exception ex) {
+                throw new ApplicationException("敏感词文件读取或匹配失败：" + SENSITIVEWORDFILEURL, ex);
             }
-            // Because sentence is reassigned inside the try, an exception partway through returns
-            // the text with only the earlier patterns applied.
+            // An exception partway through throws, so text with only the earlier patterns applied
+            // is never returned.
             return sentence;
         }
 
@@ -199,13 +199,13 @@ namespace Elsalin.Utils {
 
             try {
                 XPathDocument doc;
-                HttpContext context = HttpContext.Current;
+                Cache cache = HttpRuntime.Cache;
 
-                if (context.Cache.Get(CACHEKEY) == null) {
+                if (cache.Get(CACHEKEY) == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    context.Cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
+                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
                 } else {
-                    doc = (XPathDocument)context.Cache[CACHEKEY];
+                    doc = (XPathDocument)cache[CACHEKEY];
                 }
 
                 XPathNavigator nav = doc.CreateNavigator();
@@ -216,22 +216,22 @@ namespace Elsalin.Utils {
                     if (ignoreCase) {
                         m = Regex.Match(sentence, myIter.Current.Value, RegexOptions.IgnoreCase);
                         if (m.Success) {
-                            // The wrapper is built from the first match only, and Replace then
-                            // puts it in place of every match: with ignoreCase and pattern "abc",
-                            // the sentence "Abc abc" becomes two font elements that both contain
-                            // "Abc".
-                            replacement = "<font color=\"" + htmlColorString + "\">" + m.Value + "</font>";
+                            // $0 puts each match's own text in its wrapper: with ignoreCase and
+                            // pattern "abc", the sentence "Abc abc" becomes two font elements that
+                            // contain "Abc" and "abc".
+                            replacement = "<font color=\"" + htmlColorString + "\">$0</font>";
                             sentence = Regex.Replace(sentence, myIter.Current.Value, replacement, RegexOptions.IgnoreCase);
                         }
                     } else {
                         m = Regex.Match(sentence, myIter.Current.Value);
                         if (m.Success) {
-                            replacement = "<font color=\"" + htmlColorString + "\">" + m.Value + "</font>";
+                            replacement = "<font color=\"" + htmlColorString + "\">$0</font>";
                             sentence = Regex.Replace(sentence, myIter.Current.Value, replacement);
                         }
                     }
                 }
-            } catch {
+            } catch (Exception ex) {
+                throw new ApplicationException("敏感词文件读取或匹配失败：" + SENSITIVEWORDFILEURL, ex);
             }
             return sentence;
         }

@@ -4,9 +4,9 @@
  * four-digit provinces, six-digit cities, eight-digit counties, ten-digit towns and twelve-digit
  * villages. CollectionBuilder creates the single shared instance under a lock, and every query
  * runs against that instance. Level, child and parent lookups work only by code length and prefix.
- * GetNameByID walks from a code up through its ancestors to build a full name. GetList,
- * GetChildList and GetNameByID reverse the shared backing list in place, so the order the
- * scan-based lookups see depends on which of these ran last.
+ * GetNameByID walks from a code up through its ancestors to build a full name, scanning a reversed
+ * copy, so the shared backing list keeps the order CollectionBuilder gave it and threads can query
+ * it at once.
  */
 using System;
 using System.Collections;
@@ -36,8 +36,7 @@ namespace Elsalin.Utils
                     
                 // The null test sits inside the lock, so when two threads arrive together only the
                 // first builds the list; the second finds rc already set and goes straight to the
-                // return. The lock covers only this construction, and the in-place reversals done
-                // later by GetList, GetChildList and GetNameByID run without it.
+                // return. The lock covers only this construction; the queries only read the list.
                 if (rc == null) 
                 {
                     // rc is assigned before the entries are added, but no other thread can read it
@@ -333,7 +332,7 @@ namespace Elsalin.Utils
                     rc.Add(new Region("101713","双辽","市","City"));
                     rc.Add(new Region("101714","顺达","市","City"));
                     rc.Add(new Region("101715","松源","市","City"));
-                    rc.Add(new Region("101715","四平","市","City"));
+                    rc.Add(new Region("101716","四平","市","City"));
                     rc.Add(new Region("101801","南京","市","City"));
                     rc.Add(new Region("101802","苏州","市","City"));
                     rc.Add(new Region("101803","无锡","市","City"));
@@ -670,9 +669,8 @@ namespace Elsalin.Utils
                     rc.Add(new Region("100605010127","北仔顶","村","Village"));
                     rc.Add(new Region("100605010128","碧候","村","Village"));
                     rc.Add(new Region("100605010129","岩前","村","Village"));
-                    // Because it is added last, this entry becomes the head of the list whenever
-                    // GetNameByID reverses it. The head-length tests in GetList and GetChildList
-                    // see this entry and reverse the list back.
+                    // Because it is added last, this entry becomes the head of GetNameByID's
+                    // reversed copy.
                     rc.Add(new Region("100605010130","其它","(村)","Village"));
                 }
             }
@@ -720,17 +718,13 @@ namespace Elsalin.Utils
                     break;
             }
             // The cast works because a Collection created with its parameterless constructor wraps
-            // a List<Region>. lr is that backing list itself, so reversing it reorders the shared
-            // collection for every holder of the instance.
+            // a List<Region>. lr is that backing list itself.
             List<Region> lr = (List<Region>)this.Items;
-            // When the head entry's code is longer than two digits, as after GetNameByID has put
-            // the last-added village first, the list is flipped so the countries lead again.
-            // Results then come in the order CollectionBuilder added them. On an empty collection,
+            // The countries lead the list CollectionBuilder fills, so this flip never runs on it
+            // and results come in the order CollectionBuilder added them. On an empty collection,
             // lr[0] throws ArgumentOutOfRangeException.
             if (lr[0].RegionId.Length > 2)
             {
-                // Reverse works in place on the shared list. Later GetRegionById, GetIDByName and
-                // GetShortNameByID calls scan the new order until GetNameByID flips it again.
                 lr.Reverse();
             }
             // Matching is by code length alone. GetList(2) returns every six-digit code across all
@@ -767,8 +761,7 @@ namespace Elsalin.Utils
             List<Region> ls = null;
             if (!string.IsNullOrEmpty(regionId))
             {
-                // Uses the same backing-list cast and in-place flip as GetList. This call also
-                // changes the order that the other scan-based methods see.
+                // Uses the same backing-list cast and flip test as GetList.
                 List<Region> lr = (List<Region>)this.Items;
                 // Same rule as GetList: flip only when the head code is longer than two digits. On
                 // an empty collection, lr[0] throws.
@@ -831,9 +824,8 @@ namespace Elsalin.Utils
         {
             // Null or empty input returns null without scanning.
             if (string.IsNullOrEmpty(regionId)) return null;
-            // A linear scan with ordinal string equality over the current order. The first match
-            // wins, so if two entries share a code, which one is returned depends on whether
-            // another call has reversed the list.
+            // A linear scan with ordinal string equality in the order CollectionBuilder added the
+            // entries; the first match wins.
             for (int i = 0; i < this.Count; i++)
             {
                 if (this.Items[i].RegionId == regionId) return this.Items[i];
@@ -844,10 +836,9 @@ namespace Elsalin.Utils
         }
         /// <summary>
         /// Returns the code of the first entry whose name equals regionName exactly, or
-        /// string.Empty on a miss or on empty input. Names repeat across levels, so the answer
-        /// depends on the current order. "北京" gives the province "1001" while the countries lead,
-        /// but gives the city "100101" after GetNameByID has reversed the list so longer codes come
-        /// first.
+        /// string.Empty on a miss or on empty input. Names repeat across levels, and the first in
+        /// the order CollectionBuilder added them wins: "北京" gives the province "1001", not the
+        /// city "100101".
         /// </summary>
         public string GetIDByName(string regionName)
         {
@@ -910,9 +901,9 @@ namespace Elsalin.Utils
             // digits, that is, villages.
             startlevel = startlevel > 5 ? 5 : startlevel;
             string name = string.Empty;
-            // Uses the same backing-list cast as GetList; the flip below reorders the shared
-            // collection for all callers.
-            List<Region> lrs = (List<Region>)this.Items;
+            // A copy of the backing list, so the flip below leaves the shared collection as it is
+            // for all callers.
+            List<Region> lrs = new List<Region>(this.Items);
             // The opposite test to GetList: while a country is at the head, the list is flipped so
             // the longest codes lead. Because CollectionBuilder added codes in blocks of rising
             // length, after the flip every code comes before all shorter ones. The pass below can

@@ -122,13 +122,16 @@ namespace Elsalin.Utils
 
                 foreach (PropertyInfo p in pArray)
                 {
-                    // A property with no child element keeps its constructor default. Text goes
-                    // through Convert.ChangeType, so an empty element bound to an int throws,
-                    // while 3.5 read into a double under the same culture gives 3.5.
+                    // A property with no child element, or without a setter, keeps its constructor
+                    // default. Text goes through Convert.ChangeType to the property's type, or to
+                    // the type under a Nullable, so an empty element bound to an int throws, while
+                    // 3.5 read into a double under the same culture gives 3.5; an empty element
+                    // bound to a Nullable gives null, and an enum is parsed from its name.
                     XmlNode childNode = aNode.SelectSingleNode(p.Name);
                     string value = childNode == null ? null : childNode.InnerText;
-                    if (value != null)
-                        p.SetValue(entity, Convert.ChangeType(value, p.PropertyType), null);
+                    Type type = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
+                    if (value != null && p.CanWrite)
+                        p.SetValue(entity, value.Length == 0 && type != p.PropertyType ? null : type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type), null);
                 }
                 enitities.Add(entity);
             }

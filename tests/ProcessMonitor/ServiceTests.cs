@@ -62,12 +62,16 @@ namespace Tests.ProcessMonitor
         }
 
         /// <summary>
-        /// SIGTERM makes mono-service call OnStop; the monitoring threads keep the process alive
-        /// until Dispose kills it.
+        /// SIGTERM makes mono-service call OnStop, which ends the monitoring threads and so the process.
         /// </summary>
         public void Stop()
         {
             Run("kill", service.Id.ToString());
+        }
+
+        public bool Exited
+        {
+            get { return service.HasExited; }
         }
 
         public static bool WaitFor(Func<bool> condition, int seconds)
@@ -101,7 +105,7 @@ namespace Tests.ProcessMonitor
             Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false }).WaitForExit();
         }
 
-        private static string FindStubs()
+        internal static string FindStubs()
         {
             DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(d.FullName, "stubs", "cmd.exe")))
@@ -160,6 +164,26 @@ namespace Tests.ProcessMonitor
         }
 
         [Fact]
+        public void ExeDOS_ReturnsOnceCmdHasRunTheCommand()
+        {
+            string log = Path.GetTempFileName();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", ServiceHost.FindStubs() + ":" + path);
+            Environment.SetEnvironmentVariable("CMD_EXE_LOG", log);
+            try
+            {
+                Elsalin.Utils.WindowsFuncWrapper.ProcessManager.ExeDOS("shutdown -r -t 0");
+                Assert.Equal("shutdown -r -t 0\n", File.ReadAllText(log));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.SetEnvironmentVariable("CMD_EXE_LOG", null);
+                File.Delete(log);
+            }
+        }
+
+        [Fact]
         public void ServiceWatch_ReachesServiceManager()
         {
             using (ServiceHost host = new ServiceHost())
@@ -176,10 +200,15 @@ namespace Tests.ProcessMonitor
         {
             using (ServiceHost host = new ServiceHost())
             {
-                host.Start(new List<Task>());
-                Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("进程开启监控START"), 20));
+                host.Start(new List<Task> { Watch(1, host.Watched, Path.Combine(host.Dir, host.Watched + ".sh"), 0) });
+                Assert.True(ServiceHost.WaitFor(() => host.WatchedPids().Length == 1, 20));
                 host.Stop();
                 Assert.True(ServiceHost.WaitFor(() => host.Log("ProcessOneLogs.log").Contains("进程监控服务终止"), 10));
+                // the monitoring threads end with the service, and nothing is relaunched after it
+                Assert.True(ServiceHost.WaitFor(() => host.Exited, 10));
+                Process.GetProcessById(host.WatchedPids()[0]).Kill();
+                Thread.Sleep(3000);
+                Assert.Empty(host.WatchedPids());
             }
         }
     }

@@ -24,6 +24,13 @@ namespace Tests.Utils
     {
     }
 
+    public class Tagged
+    {
+        public int? Id { get; set; }
+        public DayOfWeek Day { get; set; }
+        public string Name { get { return "fixed"; } }
+    }
+
     public class Label
     {
         public string Name { get; set; }
@@ -58,6 +65,9 @@ namespace Tests.Utils
             Label target = new Label();
             EntityHelper.ChangeEntityToOtherEntity(ref target, new Item { Id = 3, Name = "a" });
             Assert.Equal("a", target.Name);
+            Tagged tagged = new Tagged();
+            EntityHelper.ChangeEntityToOtherEntity(ref tagged, new Item { Id = 3, Name = "a" });
+            Assert.Equal(3, tagged.Id);
 
             DataTable dt = EntityHelper.ListToDataTable(new List<Label> { new Label { Name = "n", Note = "x" } });
             IList<Label> back = EntityHelper<Label>.DataTableToList(dt);
@@ -84,6 +94,11 @@ namespace Tests.Utils
             Assert.Equal(2, back.Count);
             Assert.Equal("a<b", back[0].Name);
             Assert.Equal(2, back[1].Id);
+
+            List<Tagged> tagged = XmlHelper.XmlToObjList<Tagged>(XmlHelper.ObjListToXml(new List<Tagged> { new Tagged { Id = 4, Day = DayOfWeek.Monday }, new Tagged() }, "Items", "Item"), "Items", "Item");
+            Assert.Equal(4, tagged[0].Id);
+            Assert.Equal(DayOfWeek.Monday, tagged[0].Day);
+            Assert.Null(tagged[1].Id);
         }
 
         [Fact]
@@ -100,6 +115,7 @@ namespace Tests.Utils
         {
             Assert.True(SQLSecurity.IsSqlInject("1' or 1=1"));
             Assert.True(SQLSecurity.IsSqlInject("Select * from t"));
+            Assert.True(SQLSecurity.IsSqlInject("select\t*\nfrom t"));
             Assert.False(SQLSecurity.IsSqlInject("plain words"));
             Assert.Equal("ok", SQLSecurity.IsInject("ok"));
             Assert.Throws<SQLInjectionException>(() => SQLSecurity.IsInject("drop table t"));
@@ -110,6 +126,9 @@ namespace Tests.Utils
         {
             RegionCollection rc = RegionCollection.CollectionBuilder();
             Assert.Equal("中国 浙江 宁波", rc.GetNameByID("103102"));
+            // GetNameByID leaves the shared list's order as it is
+            Assert.Equal("1001", rc.GetIDByName("北京"));
+            Assert.Equal("四平", rc.GetRegionById(rc.GetIDByName("四平")).RegionName);
             Assert.Contains(rc.GetChildList("1031"), r => r.RegionId == "103101");
             Assert.Equal("1031", rc.GetParentByCityId("103102").RegionId);
         }
@@ -120,10 +139,10 @@ namespace Tests.Utils
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             SiteMapConfigModel model = new SiteMapConfigModel();
             model.XmlPath = path;
-            model.SiteMapData = new List<SiteMapDataModel> { new SiteMapDataModel { loc = "http://localhost/a.html" } };
+            model.SiteMapData = new List<SiteMapDataModel> { new SiteMapDataModel { loc = "http://localhost/a.aspx?x=1&y=2" } };
             string xml = SiteMap.CreateSiteMap(model);
             Assert.Equal(xml, File.ReadAllText(path));
-            Assert.Contains("<loc>http://localhost/a.html</loc>", xml);
+            Assert.Equal("http://localhost/a.aspx?x=1&y=2", XmlHelper.GetXmlTagValue(XmlHelper.GetxDoc(xml), "loc"));
             File.Delete(path);
         }
 

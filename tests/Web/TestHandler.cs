@@ -41,14 +41,38 @@ namespace Tests.Web
                     AuthenProcessor.AuthenServiceOnUserLoggedIn(request["user"]);
                     AuthenProcessor.AuthenServiceLoginedProcess();
                     break;
+                case "iframes":
+                    response.Write(AuthenProcessor.AuthenServiceCreateLogoutIFrames());
+                    break;
                 case "whoami":
                     response.Write(AuthenProcessor.IsAuthenticated() + ":" + AuthenProcessor.GetAuthenticatedUserName());
                     break;
                 case "alert":
                     PoliticsHelper.AbuseAlert(request["text"]);
                     break;
+                case "color":
+                    // on a thread of its own, outside the request context
+                    string text = request["text"];
+                    System.Threading.Thread worker = new System.Threading.Thread(() => text = PoliticsHelper.AbuseReplaceWithColor(text, System.Drawing.Color.Red, true));
+                    worker.Start();
+                    worker.Join();
+                    response.Write(text);
+                    break;
                 case "ip":
                     response.Write(IPInfo.CurrentClinetIP);
+                    break;
+                case "filter":
+                    // the page's bytes in two writes, the second character split between them
+                    Elsalin.Utils.Caching.UrlCache.CustomResponseFilter filter = new Elsalin.Utils.Caching.UrlCache.CustomResponseFilter(new System.IO.MemoryStream());
+                    filter.OnRawDataRecordedEvent += (sender, e) => response.Write(e.ResponseHtml);
+                    byte[] page = System.Text.Encoding.UTF8.GetBytes("<html>中文</html>");
+                    filter.Write(page, 0, 10);
+                    filter.Write(page, 10, page.Length - 10);
+                    break;
+                case "unnote":
+                    System.Configuration.Configuration config = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration(request.ApplicationPath);
+                    config.AppSettings.Settings.Remove("IsLogExistDBTable_ByElsalinUtil");
+                    config.Save();
                     break;
                 case "log":
                     // all in one request: the note that CreateDbTable saves restarts the application

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading;
+using System.Web;
 using Elsalin.Utils.Session;
 using Xunit;
 
@@ -53,6 +54,17 @@ namespace Tests.Web
             Assert.Equal("<html>from the file</html>", app.Get("Default.aspx", "text=cached").Body);
             // a query name outside VaryByParams is not cached
             Assert.Contains("Generated", app.Get("Default.aspx", "text=cached&other=1").Body);
+
+            Assert.Equal("<html>中文</html>", app.Get("Test.ashx", "action=filter").Body);
+
+            // a page past MaxDuration is written again while another reader holds the file
+            File.SetLastWriteTime(file, DateTime.Now.AddHours(-1));
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Contains("Generated", app.Get("Default.aspx", "text=cached").Body);
+                Thread.Sleep(1000);
+            }
+            Assert.Contains("Generated", app.Get("Default.aspx", "text=cached").Body);
         }
 
         [Fact]
@@ -61,13 +73,15 @@ namespace Tests.Web
             Reply reply = app.Get("Default.aspx", "text=1;select%20*%20from%20t");
             Assert.Equal(500, reply.Status);
             Assert.Contains("SQLInjectionException", reply.Body);
+            Assert.Contains("SQLInjectionException", app.Get("Default.aspx", "text=char(65)").Body);
             Assert.Equal(200, app.Get("Default.aspx", "text=selection").Status);
         }
 
         [Fact]
-        public void RequestCatcher_StoresEachRequest()
+        public void RequestCatcher_StoresEachRequestWithoutSecrets()
         {
-            app.Get("Test.ashx", "action=ip&mark=caught");
+            app.Cookies["ASP.NET_SessionId"] = "sessionvalue1";
+            app.Get("Test.ashx", "action=ip&mark=caught&password=hunter2");
             object stored = null;
             for (int i = 0; i < 40 && stored == null; i++)
             {
@@ -76,6 +90,11 @@ namespace Tests.Web
                     "select Ip from HttpRequests where HttpString like '%mark=caught%'");
             }
             Assert.Equal("127.0.0.1", stored);
+            string caught = (string)Elsalin.Utils.Data.SqlHelper.ExecuteScalar(Data.StandInTests.ConnectionString.Replace("14331", "14330"), CommandType.Text,
+                "select HttpString from HttpRequests where HttpString like '%mark=caught%'");
+            Assert.Contains("password=***", caught);
+            Assert.Contains("ASP.NET_SessionId=***", caught);
+            Assert.DoesNotContain("hunter2", caught);
         }
 
         [Fact]
@@ -108,16 +127,24 @@ namespace Tests.Web
             Dictionary<string, string> service = new Dictionary<string, string>();
             Reply toService = app.Get(client, "Login.aspx", "action=sso-client");
             Assert.StartsWith("http://127.0.0.1:8080/Login.aspx?ElsalinSingleSignOn_AuthenId=", toService.Location);
-            Assert.EndsWith("&ElsalinSingleSignOn_SourceLoginPage=http://127.0.0.1/Login.aspx?action=sso-client", toService.Location);
+            Assert.EndsWith("&ElsalinSingleSignOn_SourceLoginPage=" + HttpUtility.UrlEncode("http://127.0.0.1/Login.aspx?action=sso-client"), toService.Location);
 
             Reply back = app.Get(service, "Test.ashx", "action=sso-service&user=alice&" + Query(toService.Location));
             Assert.StartsWith("http://127.0.0.1/Login.aspx?action=sso-client&ElsalinSingleSignOn_AuthenId=", back.Location);
             Assert.Equal("True:alice", app.Get(service, "Test.ashx", "action=whoami").Body);
+            // a source page outside AuthenClientSites gets neither the token nor a redirect there
+            Reply unlisted = app.Get(service, "Test.ashx", "action=sso-service&user=alice&ElsalinSingleSignOn_AuthenId=1&ElsalinSingleSignOn_SourceLoginPage="
+                + HttpUtility.UrlEncode("http://other.example/Login.aspx"));
+            Assert.False(unlisted.Location != null && unlisted.Location.Contains("other.example"));
+            // each client site's logout page goes into the service's logout frames
+            app.Get(service, "Test.ashx", "action=sso-service&user=alice&ElsalinSingleSignOn_AuthenId=1&ElsalinSingleSignOn_SourceLoginPage="
+                + HttpUtility.UrlEncode("http://127.0.0.1/R&D/Login.aspx"));
+            Assert.Contains("SRC=\"http://127.0.0.1/R&amp;D/Logout.aspx\"", app.Get(service, "Test.ashx", "action=iframes").Body);
 
-            // a token made for another session is refused
+            // a token made for another session is refused, and a return url on another site is not followed
             Dictionary<string, string> other = new Dictionary<string, string>();
-            app.Get(other, "Login.aspx", "action=sso-client");
-            app.Get(other, "Login.aspx", Query(back.Location));
+            app.Get(other, "Login.aspx", "action=sso-client&ReturnUrlAfterCheckLoginStatus=" + HttpUtility.UrlEncode("http://other.example/"));
+            Assert.Null(app.Get(other, "Login.aspx", Query(back.Location)).Location);
             Assert.Equal("False:", app.Get(other, "Test.ashx", "action=whoami").Body);
 
             Assert.Equal("False:", app.Get(client, "Test.ashx", "action=whoami").Body);
@@ -135,6 +162,7 @@ namespace Tests.Web
         {
             Assert.Equal("", app.Get("Test.ashx", "action=alert&text=fine").Body);
             Assert.Equal("<script type=\"text/javascript\">alert(\"你输入的内容与网站要求不符，请重新输入！\");</script>", app.Get("Test.ashx", "action=alert&text=有坏词").Body);
+            Assert.Equal("<font color=\"Red\">BadWord</font> <font color=\"Red\">badword</font>", app.Get("Test.ashx", "action=color&text=BadWord%20badword").Body);
         }
 
         [Fact]
@@ -161,7 +189,12 @@ namespace Tests.Web
         public void Log_CreatesAddsGetsUpdatesDeletesAndLists()
         {
             Assert.Equal("1|标题|5000|3|127.0.0.1|" + DateTime.Now.Year + "|changed|1|True|1|1", app.Get("Test.ashx", "action=log").Body);
-            Assert.Contains("<add key=\"IsLogExistDBTable_ByElsalinUtil\" value=\"1\" />", File.ReadAllText(Path.Combine(app.Dir, "web.config")));
+            string config = Path.Combine(app.Dir, "web.config");
+            Assert.Contains("<add key=\"IsLogExistDBTable_ByElsalinUtil\" value=\"1\" />", File.ReadAllText(config));
+            // without the note, the table that already exists is found in the database
+            app.Get("Test.ashx", "action=unnote");
+            Assert.DoesNotContain("IsLogExistDBTable_ByElsalinUtil", File.ReadAllText(config));
+            Assert.StartsWith("3|标题|5000|3|", app.Get("Test.ashx", "action=log").Body);
         }
     }
 }

@@ -99,12 +99,13 @@ namespace Elsalin.Utils.Caching
 		/// </summary>
 		public object AddPersistedObject(object persistedObject, CacheItemPriority cacheItemPriority, CacheItemRemovedCallback onRemove)
 		{
-			if (GetPersistedObjectByPersistedObject(persistedObject) != null)
+			// The cached instance itself is the lock, so concurrent adds for one id run one at a
+			// time; it is read once, so an entry that expires meanwhile cannot leave a null lock.
+			// The cache is read again inside, so the comparison uses whatever is cached at that
+			// moment.
+			object checkVersionLock = GetPersistedObjectByPersistedObject(persistedObject);
+			if (checkVersionLock != null)
 			{
-				// The cached instance itself is the lock, so concurrent adds for one id run one at
-				// a time; the cache is read again inside, so the comparison uses whatever is
-				// cached at that moment.
-				object checkVersionLock = GetPersistedObjectByPersistedObject(persistedObject);
 				Monitor.Enter(checkVersionLock);
 				try
 				{
@@ -196,11 +197,12 @@ namespace Elsalin.Utils.Caching
 		{
 			// Adding to the list and caching the object both happen under the list's SyncRoot; the
 			// list is created first if absent.
-			object addInsertingObjectLock = GetInsertingObjects().SyncRoot;
+			ArrayList insertingObjects = GetInsertingObjects();
+			object addInsertingObjectLock = insertingObjects.SyncRoot;
 			Monitor.Enter(addInsertingObjectLock);
 			try
 			{
-				GetInsertingObjects().Add(insertingObject);
+				insertingObjects.Add(insertingObject);
 				AddPersistedObject(insertingObject);
 			}
 			finally
@@ -212,11 +214,12 @@ namespace Elsalin.Utils.Caching
         
 		public void AddUpdatingObject(object updatingObject)
 		{
-			object addUpdatingObject = GetUpdatingObject().SyncRoot;
+			ArrayList updatingObjects = GetUpdatingObject();
+			object addUpdatingObject = updatingObjects.SyncRoot;
 			Monitor.Enter(addUpdatingObject);
 			try
 			{
-				GetUpdatingObject().Add(updatingObject);
+				updatingObjects.Add(updatingObject);
 				AddPersistedObject(updatingObject);
 			}
 			finally
@@ -445,9 +448,12 @@ namespace Elsalin.Utils.Caching
 		private ArrayList GetCachedObjectsList(string keyPrefix, TimeSpan cacheSlidingExpiration, CacheItemRemovedCallback onRemove)
 		{
 			string cacheKey = GetCacheKey(_persistedObjectType.ToString(), keyPrefix);
-			if (SingletonCache.Cache.Get(cacheKey) != null)
+			// Read once, so an entry that expires between a check and a second read is not
+			// returned as null.
+			ArrayList cachedList = (ArrayList)SingletonCache.Cache.Get(cacheKey);
+			if (cachedList != null)
 			{
-				return (ArrayList)SingletonCache.Cache.Get(cacheKey);
+				return cachedList;
 			}
 			else
 			{

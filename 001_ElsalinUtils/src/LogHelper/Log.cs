@@ -31,21 +31,17 @@ namespace Elsalin.Utils.LogHelper
                 }
                 catch (Exception)
                 { }
-                if (!string.IsNullOrEmpty(WebConfigNote))
+                // 没有记录或记录不为1时，到数据库中查找该表
+                if (!WebConfigNote.Equals("1"))
                 {
-                    if (!WebConfigNote.Equals("1"))
-                    {
-                        string s = "select name from sysobjects where name=@name and type='U'";
-                        SqlParameter[] parameters = {
-					new SqlParameter("@name", SqlDbType.NVarChar,128)};
-                        parameters[0].Value = DBTable;
-                        return ConvertHelper.GetString(SqlHelper.ExecuteScalar(DataConfig.ConnectionString, CommandType.Text, s, parameters)).Equals(DBTable);
-                    }
-                    else
-                        return true;
+                    string s = "select name from sysobjects where name=@name and type='U'";
+                    SqlParameter[] parameters = {
+				new SqlParameter("@name", SqlDbType.NVarChar,128)};
+                    parameters[0].Value = DBTable;
+                    return ConvertHelper.GetString(SqlHelper.ExecuteScalar(DataConfig.ConnectionString, CommandType.Text, s, parameters)).Equals(DBTable);
                 }
                 else
-                    return false;
+                    return true;
             }
         }
 

@@ -1,12 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 
 namespace Elsalin.Utils.Security
 {
     public class RequestCatcherHttpModule : IHttpModule
     {
+        /// <summary>
+        /// 名称像密码、密钥的参数只记录名称，值记为***
+        /// </summary>
+        private static readonly Regex SecretParamName = new Regex("pass|pwd|secret|token|card|cvv", RegexOptions.IgnoreCase);
+
         public virtual void Init(HttpApplication app)
         {
             app.BeginRequest+=new EventHandler(App_BeginRequest);
@@ -36,11 +42,12 @@ namespace Elsalin.Utils.Security
             try
             {
                 StringBuilder builder = new StringBuilder("Url: ");
-                builder.Append(request.Url.AbsoluteUri);
+                // 参数另行记录（密码类的值记为***），这里只记录地址部分
+                builder.Append(request.Url.GetLeftPart(UriPartial.Path));
                 builder.Append("; Get Params: ");
                 foreach (string key in request.QueryString.AllKeys)
                 {
-                    builder.Append(key).Append("=").Append(request.QueryString[key]).Append('&');
+                    builder.Append(key).Append("=").Append(LoggedValue(key, request.QueryString[key])).Append('&');
                 }
                 if (builder[builder.Length - 1] == '&')
                 {
@@ -49,16 +56,17 @@ namespace Elsalin.Utils.Security
                 builder.Append("; Post Params: ");
                 foreach (string key in request.Form.AllKeys)
                 {
-                    builder.Append(key).Append("=").Append(request.Form[key]).Append('&');
+                    builder.Append(key).Append("=").Append(LoggedValue(key, request.Form[key])).Append('&');
                 }
                 if (builder[builder.Length - 1] == '&')
                 {
                     builder.Remove(builder.Length - 1, 1);
                 }
+                // Cookie的值（会话、登录凭据）不记录
                 builder.Append("; Cookies: ");
                 foreach (string key in request.Cookies.AllKeys)
                 {
-                    builder.Append(key).Append('=').Append(request.Cookies[key].Values.ToString()).Append('&');
+                    builder.Append(key).Append('=').Append("***").Append('&');
                 }
                 if (builder[builder.Length - 1] == '&')
                 {
@@ -71,6 +79,11 @@ namespace Elsalin.Utils.Security
             {
                 return "RequestCatcherHttpModule happen error!";
             }
+        }
+
+        private static string LoggedValue(string key, string value)
+        {
+            return key != null && SecretParamName.IsMatch(key) ? "***" : value;
         }
 
         private void WriteToDb(object objParam)

@@ -42,12 +42,9 @@ namespace Elsalin.Utils.Security
 
 			try
 			{
-				// 检查缓存
-				if (HttpContext.Current.Cache["SQLFilterModule_Config"]!=null)
-				{
-					configData=(Config.SQLSecurity.SQLSecurityConfig)HttpContext.Current.Cache["SQLFilterModule_Config"];
-				}
-				else 
+				// 检查缓存，只读一次，以免两次读取之间缓存过期
+				configData=(Config.SQLSecurity.SQLSecurityConfig)HttpContext.Current.Cache["SQLFilterModule_Config"];
+				if (configData==null)
 				{
                     configData = Config.CommonPlatformConfiguration.GetSQLSecurityConfig();
 
@@ -78,11 +75,8 @@ namespace Elsalin.Utils.Security
 			string[] keychars=null;
 			string[] ignorePosts=null;
 			// 关键字
-			if (HttpContext.Current.Cache["SQLFilterModule_keywordsArray"]!=null)
-			{
-				keywords=(string[])HttpContext.Current.Cache["SQLFilterModule_keywordsArray"];
-			}
-			else
+			keywords=(string[])HttpContext.Current.Cache["SQLFilterModule_keywordsArray"];
+			if (keywords==null)
 			{
 				keywords=config.Keywords.Trim().TrimStart('|').TrimEnd('|').Split('|');
 				HttpContext.Current.Cache.Add("SQLFilterModule_keywordsArray", keywords, new System.Web.Caching.CacheDependency(configPath),
@@ -91,12 +85,8 @@ namespace Elsalin.Utils.Security
 			}
 
 			// 敏感字符
-			if (HttpContext.Current.Cache["SQLFilterModule_keycharsArray"]!=null)
-			{
-				keychars=(string[])HttpContext.Current.Cache["SQLFilterModule_keycharsArray"];
-
-			}
-			else
+			keychars=(string[])HttpContext.Current.Cache["SQLFilterModule_keycharsArray"];
+			if (keychars==null)
 			{
 				keychars=config.Keychars.Trim().TrimStart('|').TrimEnd('|').Split('|');
 				HttpContext.Current.Cache.Add("SQLFilterModule_keycharsArray", keychars, new System.Web.Caching.CacheDependency(configPath),
@@ -104,11 +94,8 @@ namespace Elsalin.Utils.Security
 			}
 
 			// 特例忽略列表
-			if (HttpContext.Current.Cache["SQLFilterModule_ignorePostInputsArr"]!=null)
-			{
-				ignorePosts=(string[])HttpContext.Current.Cache["SQLFilterModule_ignorePostInputsArr"];
-			}
-			else
+			ignorePosts=(string[])HttpContext.Current.Cache["SQLFilterModule_ignorePostInputsArr"];
+			if (ignorePosts==null)
 			{
 				ignorePosts=config.IgnorePostInputs.Trim().TrimStart('|').TrimEnd('|').Split('|');
 				HttpContext.Current.Cache.Add("SQLFilterModule_ignorePostInputsArr", ignorePosts, new System.Web.Caching.CacheDependency(configPath),
@@ -288,22 +275,13 @@ namespace Elsalin.Utils.Security
 		}
 
         /// <summary>
-        /// 处理.()等特殊字符
+        /// 处理.()*等特殊字符，关键字按原文匹配
         /// </summary>
         /// <param name="regexChar"></param>
         /// <returns></returns>
 		private string RegexCharToNormalChar(string regexChar)
 		{
-			string str=@"().";
-
-			if (str.IndexOf(regexChar)>-1) 
-			{
-				return @"\"+regexChar;
-			}
-			else 
-			{
-				return regexChar;
-			}
+			return Regex.Escape(regexChar);
 		}
 		#endregion
 

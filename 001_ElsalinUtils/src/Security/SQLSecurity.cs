@@ -37,7 +37,8 @@ namespace Elsalin.Utils.Security
 		{
 			if (strTextIn != null && strTextIn != "")
 			{
-				string strText = strTextIn.ToLower().Replace(" ","%20");
+				// 空格、制表符、换行等空白字符都按%20处理
+				string strText = System.Text.RegularExpressions.Regex.Replace(strTextIn.ToLower(), @"\s", "%20");
 		
 				if ((strText.IndexOf("'") > -1) || (strText.IndexOf("/add") > -1) ||
 					(strText.IndexOf("select%20") > -1) || (strText.IndexOf("insert%20") > -1)  ||

@@ -35,7 +35,8 @@ namespace Elsalin.Utils.Session
         {
             string myKey = key as string;
 
-            int iHash = Math.Abs(myKey.GetHashCode()) % m_StateServers.Length;
+            // long, so that Math.Abs of int.MinValue does not overflow
+            int iHash = (int)(Math.Abs((long)myKey.GetHashCode()) % m_StateServers.Length);
 
             return m_StateServers[iHash];
         }

@@ -18,7 +18,7 @@ namespace Elsalin.Utils.SiteMap
             foreach (SiteMapDataModel smdModel in model.SiteMapData)
             {
                 siteMapSB.Append("   <url>\r\n");
-                siteMapSB.AppendFormat( "      <loc>{0}</loc>\r\n", smdModel.loc);
+                siteMapSB.AppendFormat( "      <loc>{0}</loc>\r\n", System.Security.SecurityElement.Escape(smdModel.loc));
                 siteMapSB.AppendFormat("      <lastmod>{0}</lastmod>\r\n", smdModel.lastmod);
                 siteMapSB.AppendFormat("      <changefreq>{0}</changefreq>\r\n", smdModel.changefreq);
                 siteMapSB.AppendFormat("      <priority>{0}</priority>\r\n", smdModel.priority);
@@ -43,7 +43,7 @@ namespace Elsalin.Utils.SiteMap
             foreach (SiteMapDataModel smdModel in model.SiteMapData)
             {
                 siteMapSB.Append("   <sitemap>\r\n");
-                siteMapSB.AppendFormat("      <loc>{0}</loc>\r\n", smdModel.loc);
+                siteMapSB.AppendFormat("      <loc>{0}</loc>\r\n", System.Security.SecurityElement.Escape(smdModel.loc));
                 siteMapSB.AppendFormat("      <lastmod>{0}</lastmod>\r\n", smdModel.lastmod);
                 siteMapSB.Append("   </sitemap>\r\n");
             }

@@ -28,6 +28,7 @@ namespace Elsalin.Utils.User
         private const string ConfigKey_AuthenServiceLoginUrl = "AuthenServiceLoginUrl";
         private const string ConfigKey_AuthenServiceLogoutUrl = "AuthenServiceLogoutUrl";
         private const string ConfigKey_HoldingSessionPageUrl = "HoldingSessionPageUrl";
+        private const string ConfigKey_AuthenClientSites = "AuthenClientSites";
 
         private const string RequestKey_ReturnUrlAfterCheckLoginStatus = "ReturnUrlAfterCheckLoginStatus";
         private const int LoginStatusCheckSpanTimeInSeconds = 10;
@@ -130,11 +131,11 @@ namespace Elsalin.Utils.User
             string remoteAuthenServiceLogin = GetAuthenServiceLoginUrl() + "?" + SessionVariableKey_AuthenId + "=" + authenId;
             if(!StringHelper.IsEmptyString(username) && !StringHelper.IsEmptyString(password))
             {
-                remoteAuthenServiceLogin += "&" + RequestKey_UserNameToAuthenService + "=" + username;
+                remoteAuthenServiceLogin += "&" + RequestKey_UserNameToAuthenService + "=" + System.Web.HttpUtility.UrlEncode(username);
                 remoteAuthenServiceLogin += "&" + RequestKey_PasswordToAuthenService + "=" + 
                     System.Web.HttpUtility.UrlEncode(DESEncryptor.Encrypt(password));
             }
-            remoteAuthenServiceLogin += "&" + SessionVariableKey_SourceLoginPage + "=" + sourceLoginPage;
+            remoteAuthenServiceLogin += "&" + SessionVariableKey_SourceLoginPage + "=" + System.Web.HttpUtility.UrlEncode(sourceLoginPage);
 
             // 本应用跳转到中央认证服务器
             HttpContext.Current.Response.Redirect(remoteAuthenServiceLogin);
@@ -269,8 +270,8 @@ namespace Elsalin.Utils.User
             if (IsAuthenticated())
             {
                 string userName = HttpContext.Current.Session[SessionVariableKey_UserName] as string;
-                // 如果本次登录是单点登录方式从其他网站登录
-                if (!StringHelper.IsEmptyString(authenId))
+                // 如果本次登录是单点登录方式从其他网站登录，且来源是配置的客户端网站
+                if (!StringHelper.IsEmptyString(authenId) && IsAuthenClientSite(HttpContext.Current.Request[SessionVariableKey_SourceLoginPage]))
                 {
                     // 读取身份认证服务器的登录页面的URL
                     string sourceLoginPage = HttpContext.Current.Request[SessionVariableKey_SourceLoginPage];
@@ -306,7 +307,7 @@ namespace Elsalin.Utils.User
             // 如果登录方式是单点登录方式
             else
             {
-                if (!StringHelper.IsEmptyString(authenId))
+                if (!StringHelper.IsEmptyString(authenId) && IsAuthenClientSite(HttpContext.Current.Request[SessionVariableKey_SourceLoginPage]))
                 {
                     string sourceLoginPage = HttpContext.Current.Request[SessionVariableKey_SourceLoginPage];
                     char pageUrlReturnStyle = '?';
@@ -345,11 +346,12 @@ namespace Elsalin.Utils.User
         public static void ClientWebsiteLogout()
         {
         	
+            // 移除前计数，登录Cookie是唯一的Cookie时也要发送过期的Cookie
+            int _CookiesCount = HttpContext.Current.Request.Cookies.Count;
+
             HttpContext.Current.Request.Cookies.Remove(AuthenProcessor.LoginCookieName);
 
             HttpContext.Current.Cache.Remove("cache_userinfo");
-
-            int _CookiesCount = HttpContext.Current.Request.Cookies.Count;
 
 
 
@@ -357,7 +359,7 @@ namespace Elsalin.Utils.User
             {
                 HttpCookie httpCookie = new HttpCookie(AuthenProcessor.LoginCookieName);
                 httpCookie.Expires = System.DateTime.Now.AddDays(-1);
-                HttpContext.Current.Response.Cookies.Add(httpCookie);
+                HttpContext.Current.Response.Cookies.Set(httpCookie);
             }
         }
 
@@ -366,7 +368,9 @@ namespace Elsalin.Utils.User
         /// </summary>
         private static void AuthenServiceRecordLoginedServer(string sourceLoginPage)
         {
-            string serverLogoutUrl = sourceLoginPage.Substring(0, sourceLoginPage.ToLower().IndexOf("/login.aspx")) + "/Logout.aspx";
+            // 登录页不叫login.aspx时，取登录页所在目录下的Logout.aspx
+            int loginPageIndex = sourceLoginPage.ToLower().IndexOf("/login.aspx");
+            string serverLogoutUrl = loginPageIndex > -1 ? sourceLoginPage.Substring(0, loginPageIndex) + "/Logout.aspx" : new Uri(new Uri(sourceLoginPage), "Logout.aspx").ToString();
             if (!GetLoginedServers().Contains(serverLogoutUrl))
             {
                 object obj2 = GetLoginedServers().SyncRoot;
@@ -424,7 +428,7 @@ namespace Elsalin.Utils.User
                 foreach (string loginedServerUrl in loginedServers)
                 {
                     htmlCode += "<IFRAME ID=IFrame" + iFrameId + " FRAMEBORDER=0 SCROLLING=NO SRC=\"" +
-                                        loginedServerUrl + "\"></IFRAME> <br/>";
+                                        HttpUtility.HtmlAttributeEncode(loginedServerUrl) + "\"></IFRAME> <br/>";
                     iFrameId++;
                 }
                 return htmlCode;
@@ -465,6 +469,23 @@ namespace Elsalin.Utils.User
         private static string GetHoldingSessionPageUrl()
         {
             return GetAuthenServiceConfigValue(ConfigKey_HoldingSessionPageUrl);
+        }
+
+        /// <summary>
+        /// 来源登录页是否属于配置的客户端网站（AuthenClientSites：主机名，以,或;分隔）
+        /// </summary>
+        private static bool IsAuthenClientSite(string sourceLoginPage)
+        {
+            Uri sourceUri;
+            if (!Uri.TryCreate(sourceLoginPage, UriKind.Absolute, out sourceUri) ||
+                (sourceUri.Scheme != Uri.UriSchemeHttp && sourceUri.Scheme != Uri.UriSchemeHttps))
+                return false;
+            foreach (string site in GetAuthenServiceConfigValue(ConfigKey_AuthenClientSites).Split(',', ';'))
+            {
+                if (sourceUri.Host.Equals(site.Trim(), StringComparison.OrdinalIgnoreCase))
+                    return true;
+            }
+            return false;
         }
 
         private static string GetAuthenServiceConfigValue(string configKey)
@@ -518,7 +539,7 @@ namespace Elsalin.Utils.User
         {
             if (AuthenProcessor.IsNeedCheckLoginStatus())
             {
-                HttpContext.Current.Response.Redirect("Login.aspx?ReturnUrlAfterCheckLoginStatus=" + HttpContext.Current.Request.Url.AbsoluteUri);
+                HttpContext.Current.Response.Redirect("Login.aspx?ReturnUrlAfterCheckLoginStatus=" + HttpUtility.UrlEncode(HttpContext.Current.Request.Url.AbsoluteUri));
             }
         }
 
@@ -564,11 +585,16 @@ namespace Elsalin.Utils.User
         }
 
         /// <summary>
-        /// 将返回Url保存到Session中
+        /// 将返回Url保存到Session中，只保存本网站的Url
         /// </summary>
         private static void StoreReturnUrlAfterCheckLoginStatus()
         {
-            HttpContext.Current.Session[RequestKey_ReturnUrlAfterCheckLoginStatus] = HttpContext.Current.Request[RequestKey_ReturnUrlAfterCheckLoginStatus];
+            string returnUrl = HttpContext.Current.Request[RequestKey_ReturnUrlAfterCheckLoginStatus];
+            Uri returnUri;
+            if (StringHelper.IsEmptyString(returnUrl) || !Uri.TryCreate(HttpContext.Current.Request.Url, returnUrl, out returnUri) ||
+                !returnUri.Host.Equals(HttpContext.Current.Request.Url.Host, StringComparison.OrdinalIgnoreCase))
+                returnUrl = null;
+            HttpContext.Current.Session[RequestKey_ReturnUrlAfterCheckLoginStatus] = returnUrl;
         }
 
         /// <summary>

@@ -18,9 +18,14 @@ namespace Elsalin.Utils.WindowsFuncWrapper
             proc.StartInfo.RedirectStandardError = true;  //重定向标准错误输出
             proc.StartInfo.CreateNoWindow = true;         //不显示程序窗口
             proc.Start();                                 //启动程序
-            // The command is sent as one line of redirected input. The method returns right after
-            // writing it, without waiting for the command or reading its output.
+            // The command is sent as one line of redirected input. Closing the input lets cmd.exe
+            // exit after it; its output is read until then, and the process is released.
             proc.StandardInput.WriteLine(orderword); //执行命令行        
+            proc.StandardInput.Close();
+            proc.BeginErrorReadLine();
+            proc.StandardOutput.ReadToEnd();
+            proc.WaitForExit();
+            proc.Close();
         }
 
         public static bool IsProcess(string ProcessName)

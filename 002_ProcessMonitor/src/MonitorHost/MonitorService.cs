@@ -8,6 +8,11 @@ namespace MonitorHost {
     internal class MonitorService : System.ServiceProcess.ServiceBase {
         private System.ComponentModel.IContainer components;
 
+        /// <summary>
+        /// 服务停止时置位，监控线程随之结束
+        /// </summary>
+        private readonly ManualResetEvent stopEvent = new ManualResetEvent(false);
+
 public MonitorService() {
             this.components = null;
             this.InitializeComponent();
@@ -18,6 +23,7 @@ public MonitorService() {
 /// checks.
 /// </summary>
 protected override void OnStart(string[] args) {
+            stopEvent.Reset();
             try {
                 Common.WriteMsg(string.Format("{0}:「「「「「「「「「「「「「「「「「「「进程开启监控START」」」」「「」」」」」」」「「」」」「「」", DateTime.Now), "ProcessOneLogs");
                 List<Task> taskList = Common.GetTasks();
@@ -47,7 +53,7 @@ private void Monitoring(object o) {
 Task t = (Task)o;
             Common.WriteMsg(
                 string.Format("{0}-{1}:「「「「「「「「「「「「「「「「「「「线程开启START」」」」「「」」」」」」」「「」」」「「」", t.ProcessName,DateTime.Now),"ProcessOneLogs");
-            while (true) {
+            while (!stopEvent.WaitOne(0)) {
                 try {
                     if (t.ProcessType == 1) { //监控服务
                         if (Elsalin.Utils.WindowsFuncWrapper.WindowServiceHelper.ServiceIsExisted(t.ProcessName)) {//存在
@@ -82,6 +88,9 @@ Task t = (Task)o;
                                                 break;
                                         }
                                     }
+                                }
+                                foreach (Process p in tempP) {
+                                    p.Dispose();
                                 }
                             }
                             else { //非运行状态，启动            
@@ -140,27 +149,32 @@ Task t = (Task)o;
                                     break;
                             }
                         }
+                        foreach (Process p in tpArray) {
+                            p.Dispose();
+                        }
                     }
                     Common.WriteMsg(
                         string.Format("{0}-{1}:监控完成「「「「「「「「「「「「「「「「「「线程暂停END」」」「「」」」」」」「「」」」「「」」", t.ProcessName,DateTime.Now),"ProcessOneLogs");
-                    // Timer is in seconds, e.g. 10 waits 10,000 ms between passes.
-                    Thread.Sleep(t.Timer * 1000);
+                    // Timer is in seconds, e.g. 10 waits 10,000 ms between passes; a stop ends the
+                    // wait at once.
+                    stopEvent.WaitOne(t.Timer * 1000);
                 }
                 catch (Exception e) {
                     Common.WriteMsg(
                         string.Format("{0}-{1}:线程异常，原因：{2}「「「「「「「「「「「「「「「「「「线程异常URGENT」」」「「」」」」」」「「」」」「「」」", t.ProcessName,DateTime.Now,e.Message),"ProcessOneLogs");                    
                     // After any failure the thread waits 300,000 ms (five minutes) instead of
-                    // Timer, then retries the whole pass.
-                    Thread.Sleep(300000);
+                    // Timer, then retries the whole pass, unless the service stops first.
+                    stopEvent.WaitOne(300000);
                 }
             }
              
         }
 
 /// <summary>
-/// Only writes a log line. The monitoring threads are not told to stop.
+/// Writes a log line and tells the monitoring threads to stop; each ends after its current pass.
 /// </summary>
 protected override void OnStop() {
+            stopEvent.Set();
             Common.WriteMsg(
                 string.Format("{0}:).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.)进程监控服务终止.(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(.).(, END", DateTime.Now),"ProcessOneLogs");
         }

@@ -1,7 +1,7 @@
 /*
  * Resolves a path creator from an assembly-qualified type name found in config. Each type is built
  * once through its parameterless constructor and then kept in a static dictionary, which returns
- * the same instance for all later requests.
+ * the same instance for all later requests; every read and add of the dictionary is under its lock.
  */
 using System;
 using System.Collections.Generic;
@@ -14,19 +14,16 @@ namespace Elsalin.Utils.Caching.UrlCache
 
         public static ICacheFilePathCreator GetCacheFilePathCreator(string typeName)
         {
-            if (!m_Dictionary.ContainsKey(typeName))
+            lock (m_Dictionary)
             {
-                lock (m_Dictionary)
+                // Checked inside the lock so that two threads missing together add only one
+                // instance, and no read runs while another thread adds.
+                if (!m_Dictionary.ContainsKey(typeName))
                 {
-                    // Checked again inside the lock so that two threads missing together add only
-                    // one instance; Add throws on a duplicate key.
-                    if (!m_Dictionary.ContainsKey(typeName))
-                    {
-                        m_Dictionary.Add(typeName, CreateCacheFileCreator(typeName));
-                    }
+                    m_Dictionary.Add(typeName, CreateCacheFileCreator(typeName));
                 }
+                return m_Dictionary[typeName];
             }
-            return m_Dictionary[typeName];
         }
 
         private static ICacheFilePathCreator CreateCacheFileCreator(string typeName)

@@ -1,8 +1,9 @@
 /*
  * Wraps the response output stream so that every byte still reaches the client while a text copy
- * builds up in memory. Each Write forwards the bytes first, then decodes that chunk with the
- * current response's ContentEncoding and appends it. When a chunk contains "</html>" in any case,
- * the handler receives everything captured so far. Each later chunk containing it raises the event
+ * builds up in memory. Each Write forwards the bytes first, then decodes that chunk with one decoder
+ * of the current response's ContentEncoding, which keeps a character split between two chunks, and
+ * appends it. When "</html>" in any case ends within a chunk, even if it began in the one before,
+ * the handler receives everything captured so far. Each later chunk ending it raises the event
  * again with the longer text, and all other Stream members just forward.
  */
 using System;
@@ -23,6 +24,7 @@ namespace Elsalin.Utils.Caching.UrlCache
         /// Never cleared, so each event carries the whole page from its first byte.
         /// </summary>
         private StringBuilder m_ResponseHtml;
+        private Decoder m_Decoder;
 
         /// <summary>
         /// 当响应页面的写操作检测</html>时，便发生该事件,以便将内存中的HTML内容保存到文件系统中
@@ -99,12 +101,19 @@ namespace Elsalin.Utils.Caching.UrlCache
             // handler throws afterwards.
             m_WrappedResponseStream.Write(buffer, offset, count);
             // Reads HttpContext.Current, so this depends on a current request context.
-            string currentHtml = HttpContext.Current.Response.ContentEncoding.GetString(buffer, offset, count);
+            Encoding encoding = HttpContext.Current.Response.ContentEncoding;
+            if (m_Decoder == null)
+            {
+                m_Decoder = encoding.GetDecoder();
+            }
+            char[] chars = new char[encoding.GetMaxCharCount(count)];
+            string currentHtml = new string(chars, 0, m_Decoder.GetChars(buffer, offset, count, chars, 0));
             
             m_ResponseHtml.Append(currentHtml);
 
-            //有</html>编码时要注意</html>可能是两个Write写进去的，例如[</] 和[html>]
-            if (currentHtml.IndexOf("</html>", StringComparison.InvariantCultureIgnoreCase) > -1)
+            //有</html>编码时要注意</html>可能是两个Write写进去的，例如[</] 和[html>]，所以连同前6个字符一起查找
+            int searchStart = Math.Max(0, m_ResponseHtml.Length - currentHtml.Length - 6);
+            if (m_ResponseHtml.ToString(searchStart, m_ResponseHtml.Length - searchStart).IndexOf("</html>", StringComparison.InvariantCultureIgnoreCase) > -1)
             {                
                 OnRawDataRecordedEvent(this, new RawDataEventArgs(m_ResponseHtml.ToString()));
             }

@@ -1,8 +1,8 @@
 /*
  * Names the cache file from the executing page's file name without extension, the selected query
- * values and ".html", replacing characters that are not allowed in file names with '_'. Example:
- * "/shop/item.aspx?id=5&c=a/b" with names {"id","c"} gives "item_c=a_b_id=5.html" under
- * cacheFileLocation.
+ * values (URL-encoded) and ".html", replacing characters that are not allowed in file names with
+ * '_'. Example: "/shop/item.aspx?id=5&c=a/b" with names {"id","c"} gives "item_c=a%2fb_id=5.html"
+ * under cacheFileLocation.
  */
 using System;
 using System.Text;

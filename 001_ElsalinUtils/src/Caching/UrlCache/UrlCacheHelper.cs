@@ -212,11 +212,13 @@ namespace Elsalin.Utils.Caching.UrlCache
 
                 foreach (string arrayItem in queryParamNames)
                 {
-                    builder.Append(arrayItem);
+                    // Names and values are URL-encoded, so a '=' or '_' inside them, or a
+                    // character the file name replaces, cannot make two queries share one key.
+                    builder.Append(HttpUtility.UrlEncode(arrayItem));
                     builder.Append("=");
                     // A name missing from the query yields null, which appends nothing, giving
                     // e.g. "id=".
-                    builder.Append(httpRequest.QueryString[arrayItem]);
+                    builder.Append(HttpUtility.UrlEncode(httpRequest.QueryString[arrayItem]));
                     builder.Append("_");
                 }
 

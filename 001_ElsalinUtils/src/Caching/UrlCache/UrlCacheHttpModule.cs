@@ -172,13 +172,17 @@ namespace Elsalin.Utils.Caching.UrlCache
             // same encoding that GetHtmlFromFileSystem later reads it with.
             UrlCacheHelper urlCacheHelper = new UrlCacheHelper(HttpContext.Current.Request, GetCfgOfCurrentRequest(),e.ResponseHtml);
             urlCacheHelper.ResponseEncoding = HttpContext.Current.Response.ContentEncoding;
+            // The path is made from the request, so it is made here; the helper keeps it.
+            string cacheFilePath = urlCacheHelper.CacheFilePath;
             ThreadPool.QueueUserWorkItem(this.CreateOrUpdateCachedFile, urlCacheHelper);
         }
 
         /// <summary>
-        /// Runs on a thread pool thread and creates the folder if needed. FileMode.Create replaces
-        /// any earlier file, which resets its last write time and so restarts the age checks in
-        /// WriteFromCache.
+        /// Runs on a thread pool thread and creates the folder if needed. The page is written to a
+        /// file of its own and then moved over any earlier file, so a reader sees the old or the new
+        /// page whole; the new file's last write time restarts the age checks in WriteFromCache.
+        /// When another writer or a reader holds the file, this write is dropped and a later miss
+        /// writes it again.
         /// </summary>
         private void CreateOrUpdateCachedFile(object objParam)
         {
@@ -189,10 +193,26 @@ namespace Elsalin.Utils.Caching.UrlCache
             {
                 Directory.CreateDirectory(cacheFileFolder);
             }
-            using (FileStream fs = new FileStream(cacheFilePath, FileMode.Create))
+            string tempFilePath = cacheFilePath + "." + Guid.NewGuid().ToString("N") + ".tmp";
+            try
             {
-                byte[] htmlByteArr = urlCacheHelper.ResponseEncoding.GetBytes(urlCacheHelper.ResponseHtml);
-                fs.Write(htmlByteArr, 0, htmlByteArr.Length);
+                using (FileStream fs = new FileStream(tempFilePath, FileMode.Create))
+                {
+                    byte[] htmlByteArr = urlCacheHelper.ResponseEncoding.GetBytes(urlCacheHelper.ResponseHtml);
+                    fs.Write(htmlByteArr, 0, htmlByteArr.Length);
+                }
+                if (File.Exists(cacheFilePath))
+                {
+                    File.Replace(tempFilePath, cacheFilePath, null);
+                }
+                else
+                {
+                    File.Move(tempFilePath, cacheFilePath);
+                }
+            }
+            catch (IOException)
+            {
+                File.Delete(tempFilePath);
             }
         }
 
@@ -251,7 +271,8 @@ namespace Elsalin.Utils.Caching.UrlCache
             if (File.Exists(cacheFilePath))
             {
                 FileInfo fileInfo = new FileInfo(cacheFilePath);
-                using (StreamReader reader = new StreamReader(cacheFilePath, HttpContext.Current.Response.ContentEncoding))
+                // Shared so that a writer can still move a new page over the file.
+                using (StreamReader reader = new StreamReader(new FileStream(cacheFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete), HttpContext.Current.Response.ContentEncoding))
                 {
                     return new CachedValue(reader.ReadToEnd(),fileInfo.LastWriteTime);
                 }
