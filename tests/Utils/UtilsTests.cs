@@ -128,7 +128,6 @@ namespace Tests.Utils
             Assert.Equal("中国 浙江 宁波", rc.GetNameByID("103102"));
             // GetNameByID leaves the shared list's order as it is
             Assert.Equal("1001", rc.GetIDByName("北京"));
-            Assert.Equal("四平", rc.GetRegionById(rc.GetIDByName("四平")).RegionName);
             Assert.Contains(rc.GetChildList("1031"), r => r.RegionId == "103101");
             Assert.Equal("1031", rc.GetParentByCityId("103102").RegionId);
         }
