@@ -95,11 +95,10 @@ namespace Elsalin.Utils {
                 // The parsed document is cached under CACHEKEY with an absolute expiry one hour
                 // after loading and no sliding expiry, so edits to the file appear only after that
                 // hour runs out.
-                if (cache.Get(CACHEKEY) == null) {
+                doc = (XPathDocument)cache.Get(CACHEKEY);
+                if (doc == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
                     cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                } else {
-                    doc = (XPathDocument)cache[CACHEKEY];
                 }
 
                 XPathNavigator nav = doc.CreateNavigator();
@@ -156,11 +155,10 @@ namespace Elsalin.Utils {
                 XPathDocument doc;
                 Cache cache = HttpRuntime.Cache;
 
-                if (cache.Get(CACHEKEY) == null) {
+                doc = (XPathDocument)cache.Get(CACHEKEY);
+                if (doc == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
                     cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                } else {
-                    doc = (XPathDocument)cache[CACHEKEY];
                 }
                 XPathNavigator nav = doc.CreateNavigator();
                 XPathNodeIterator myIter = nav.Select("/abuses/abuse");
@@ -201,11 +199,10 @@ namespace Elsalin.Utils {
                 XPathDocument doc;
                 Cache cache = HttpRuntime.Cache;
 
-                if (cache.Get(CACHEKEY) == null) {
+                doc = (XPathDocument)cache.Get(CACHEKEY);
+                if (doc == null) {
                     doc = new XPathDocument(SENSITIVEWORDFILEURL);
                     cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                } else {
-                    doc = (XPathDocument)cache[CACHEKEY];
                 }
 
                 XPathNavigator nav = doc.CreateNavigator();
