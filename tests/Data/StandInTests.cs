@@ -26,7 +26,7 @@ namespace Tests.Data
             string root = Root();
             ProcessStartInfo info = new ProcessStartInfo("mono", string.Join(" ",
                 Path.Combine(root, "stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe"), port.ToString(), dbFile,
-                Path.Combine(root, "001_ElsalinUtils/sql/HttpRequests.sql")));
+                Path.Combine(root, "Elsalin.Utils/sql/HttpRequests.sql")));
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             server = Process.Start(info);

@@ -21,7 +21,7 @@ namespace Tests.Web
 
         public ExampleApp() : base(14330)
         {
-            string example = Path.Combine(Root(), "001_ElsalinUtils", "example");
+            string example = Path.Combine(Root(), "Elsalin.Utils", "example");
             Directory.CreateDirectory(Path.Combine(Dir, "bin"));
             Directory.CreateDirectory(Path.Combine(Dir, "App_Data"));
             File.Copy(Path.Combine(example, "Default.aspx"), Path.Combine(Dir, "Default.aspx"));

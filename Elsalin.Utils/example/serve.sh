@@ -7,7 +7,7 @@ root="$(cd ../.. && pwd)"
 mkdir -p App_Data
 case "$1" in
 start)
-    nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 14330 App_Data/standin.db "$root/001_ElsalinUtils/sql/HttpRequests.sql" > App_Data/standin.log 2>&1 &
+    nohup mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe" 14330 App_Data/standin.db "$root/Elsalin.Utils/sql/HttpRequests.sql" > App_Data/standin.log 2>&1 &
     echo $! > App_Data/standin.pid
     MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$app" /socket=tcp:127.0.0.1:9000 > App_Data/fastcgi.log 2>&1 &
     echo $! > App_Data/fastcgi.pid
