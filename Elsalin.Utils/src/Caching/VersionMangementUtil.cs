@@ -45,7 +45,7 @@ namespace Elsalin.Utils.Caching
 		/// </summary>
 		public static byte[] ConvertLongToTimestamp(ulong timestamp)
 		{
-			byte[] tempTimestamp = new byte[8];
+			byte[] tempTimestamp = new byte[LengthOfTimestamp];
 			for(int i =0; i < LengthOfTimestamp; i++)
 			{
 				tempTimestamp[i] = (byte)(timestamp >> ((LengthOfTimestamp - 1 - i ) * 8 ));

@@ -373,15 +373,15 @@ namespace Elsalin.Utils.User
             string serverLogoutUrl = loginPageIndex > -1 ? sourceLoginPage.Substring(0, loginPageIndex) + "/Logout.aspx" : new Uri(new Uri(sourceLoginPage), "Logout.aspx").ToString();
             if (!GetLoginedServers().Contains(serverLogoutUrl))
             {
-                object obj2 = GetLoginedServers().SyncRoot;
-                System.Threading.Monitor.Enter(obj2);
+                object loginedServersLock = GetLoginedServers().SyncRoot;
+                System.Threading.Monitor.Enter(loginedServersLock);
                 try
                 {
                     GetLoginedServers().Add(serverLogoutUrl);
                 }
                 finally
                 {
-                    System.Threading.Monitor.Exit(obj2);
+                    System.Threading.Monitor.Exit(loginedServersLock);
                 }
             }
         }

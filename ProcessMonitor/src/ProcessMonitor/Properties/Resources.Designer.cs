@@ -16,7 +16,7 @@ namespace ProcessMonitor.Properties {
         ///   返回此类使用的缓存的 ResourceManager 实例。
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager StringResources {
+        internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 return null;
             }
