@@ -22,7 +22,6 @@ namespace Elsalin.Utils {
         /// <param name="toEncoding">要编码的格式</param>
         /// <returns>按toEncoding 编码后的字符创</returns>
         public static string TransferEncoding(string fromText, Encoding fromEncoding, Encoding toEncoding) {
-            string strToReturn = string.Empty;
             // The text is encoded with the source encoding, re-encoded into the target encoding
             // and decoded back into a string. Characters either encoding cannot represent are
             // replaced by that encoding's fallback, so the result can differ from fromText.
@@ -30,8 +29,7 @@ namespace Elsalin.Utils {
             byte[] bytesTo = Encoding.Convert(fromEncoding, toEncoding, bytesFrom);
             char[] charTo = new char[toEncoding.GetCharCount(bytesTo, 0, bytesTo.Length)];
             toEncoding.GetChars(bytesTo, 0, bytesTo.Length, charTo, 0);
-            strToReturn = new string(charTo);
-            return strToReturn;
+            return new string(charTo);
         }
         /// <summary>
         /// Base64字符串转字节对象

@@ -202,7 +202,7 @@ namespace Elsalin.Utils.Security
 			{
 				if (!string.IsNullOrEmpty(request.QueryString[i]))
 				{
-					sbRequest.Append(request.QueryString[i].ToString())
+					sbRequest.Append(request.QueryString[i])
                         .Append("|");
 				}
 			}
@@ -217,7 +217,7 @@ namespace Elsalin.Utils.Security
 				}
 			}
 
-			string strRequest=sbRequest.ToString().ToString();
+			string strRequest=sbRequest.ToString();
 
 			if (strRequest==string.Empty) return false;
 

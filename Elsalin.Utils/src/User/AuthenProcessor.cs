@@ -66,8 +66,7 @@ namespace Elsalin.Utils.User
             HttpCookie cookie = new HttpCookie(AuthenProcessor.LoginCookieName, DESEncryptor.Encrypt(userid));
             if (isPersistent)
             {
-               DateTime dtNow = DateTime.Now;
-               cookie.Expires = dtNow.AddYears(100);
+               cookie.Expires = DateTime.Now.AddYears(100);
             }
 
             HttpContext.Current.Response.Cookies.Set(cookie);
@@ -94,8 +93,7 @@ namespace Elsalin.Utils.User
             HttpCookie cookie = new HttpCookie(AuthenProcessor.LoginCookieName, str);
             if (isPersistent)
             {
-                DateTime dtNow = DateTime.Now;
-                cookie.Expires = dtNow.AddYears(100);
+                cookie.Expires = DateTime.Now.AddYears(100);
             }
 
             HttpContext.Current.Response.Cookies.Set(cookie);

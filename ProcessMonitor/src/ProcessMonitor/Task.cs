@@ -93,7 +93,7 @@ namespace ProcessMonitor
         /// </summary>
         public int Timer
         {
-            // Multiplied by 1000 for Thread.Sleep. 0 means checks run back to back.
+            // Multiplied by 1000 for the wait between passes. 0 means checks run back to back.
             get { return timer; }
             set { this.timer = value; }
         }

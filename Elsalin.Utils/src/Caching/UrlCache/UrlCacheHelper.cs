@@ -108,7 +108,7 @@ namespace Elsalin.Utils.Caching.UrlCache
 
             // The creator comes from CacheFilePathCreatorManager, which builds it once per
             // configured type name.
-            return CacheFilePathCreatorManager.GetCacheFilePathCreator(m_CfgOfCurrentRequest.CacheFilePathCreatorImpl).CreateCacheFilePath(GetCacheFileLocation(), m_Request, paramNames); ;
+            return CacheFilePathCreatorManager.GetCacheFilePathCreator(m_CfgOfCurrentRequest.CacheFilePathCreatorImpl).CreateCacheFilePath(GetCacheFileLocation(), m_Request, paramNames);
         }
 
         private string[] RemoveReservedParamName(string[] queryParamNames)
