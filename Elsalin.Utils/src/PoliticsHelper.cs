@@ -74,6 +74,22 @@ namespace Elsalin.Utils {
         }
 
         /// <summary>
+        /// 读取敏感词文件. The parsed document is cached under CACHEKEY with an absolute expiry one
+        /// hour after loading and no sliding expiry, so edits to the file appear only after that
+        /// hour runs out. The cache is read once, so an entry that expires meanwhile is not
+        /// returned as null.
+        /// </summary>
+        private static XPathDocument GetAbuseDocument() {
+            Cache cache = HttpRuntime.Cache;
+            XPathDocument doc = (XPathDocument)cache.Get(CACHEKEY);
+            if (doc == null) {
+                doc = new XPathDocument(SENSITIVEWORDFILEURL);
+                cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
+            }
+            return doc;
+        }
+
+        /// <summary>
         /// 匹配敏感词，不区分大小写
         /// </summary>
         /// <param name="sentence">要匹配的语句</param>
@@ -89,19 +105,7 @@ namespace Elsalin.Utils {
         /// <returns>是否包含敏感词</returns>
         public static bool Abuse(string sentence, bool ignoreCase) {
             try {
-                XPathDocument doc;
-                Cache cache = HttpRuntime.Cache;
-
-                // The parsed document is cached under CACHEKEY with an absolute expiry one hour
-                // after loading and no sliding expiry, so edits to the file appear only after that
-                // hour runs out.
-                doc = (XPathDocument)cache.Get(CACHEKEY);
-                if (doc == null) {
-                    doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                }
-
-                XPathNavigator nav = doc.CreateNavigator();
+                XPathNavigator nav = GetAbuseDocument().CreateNavigator();
                 // Each abuse element's string value is used as a regular expression, not as a
                 // literal word, so characters such as . or * carry regex meaning; an empty element
                 // matches any sentence.
@@ -152,15 +156,7 @@ namespace Elsalin.Utils {
         /// <returns>替换后的字符串</returns>
         public static string AbuseReplace(string sentence, string replacement, bool ignoreCase) {
             try {
-                XPathDocument doc;
-                Cache cache = HttpRuntime.Cache;
-
-                doc = (XPathDocument)cache.Get(CACHEKEY);
-                if (doc == null) {
-                    doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                }
-                XPathNavigator nav = doc.CreateNavigator();
+                XPathNavigator nav = GetAbuseDocument().CreateNavigator();
                 XPathNodeIterator myIter = nav.Select("/abuses/abuse");
                 while (myIter.MoveNext()) {
                     if (ignoreCase) {
@@ -196,16 +192,7 @@ namespace Elsalin.Utils {
             htmlColorString = ColorTranslator.ToHtml(color);
 
             try {
-                XPathDocument doc;
-                Cache cache = HttpRuntime.Cache;
-
-                doc = (XPathDocument)cache.Get(CACHEKEY);
-                if (doc == null) {
-                    doc = new XPathDocument(SENSITIVEWORDFILEURL);
-                    cache.Insert(CACHEKEY, doc, null, System.DateTime.Now.AddHours(1), System.TimeSpan.Zero);
-                }
-
-                XPathNavigator nav = doc.CreateNavigator();
+                XPathNavigator nav = GetAbuseDocument().CreateNavigator();
                 XPathNodeIterator myIter = nav.Select("/abuses/abuse");
                 Match m;
 
