@@ -75,32 +75,13 @@ namespace Elsalin.Utils.Security
 			string[] keychars=null;
 			string[] ignorePosts=null;
 			// 关键字
-			keywords=(string[])HttpContext.Current.Cache["SQLFilterModule_keywordsArray"];
-			if (keywords==null)
-			{
-				keywords=config.Keywords.Trim().TrimStart('|').TrimEnd('|').Split('|');
-				HttpContext.Current.Cache.Add("SQLFilterModule_keywordsArray", keywords, new System.Web.Caching.CacheDependency(configPath),
-					DateTime.Now.AddDays(1), TimeSpan.Zero,System.Web.Caching.CacheItemPriority.Normal,null);
-		
-			}
+			keywords=GetCachedList("SQLFilterModule_keywordsArray", config.Keywords, configPath);
 
 			// 敏感字符
-			keychars=(string[])HttpContext.Current.Cache["SQLFilterModule_keycharsArray"];
-			if (keychars==null)
-			{
-				keychars=config.Keychars.Trim().TrimStart('|').TrimEnd('|').Split('|');
-				HttpContext.Current.Cache.Add("SQLFilterModule_keycharsArray", keychars, new System.Web.Caching.CacheDependency(configPath),
-					DateTime.Now.AddDays(1), TimeSpan.Zero,System.Web.Caching.CacheItemPriority.Normal,null);
-			}
+			keychars=GetCachedList("SQLFilterModule_keycharsArray", config.Keychars, configPath);
 
 			// 特例忽略列表
-			ignorePosts=(string[])HttpContext.Current.Cache["SQLFilterModule_ignorePostInputsArr"];
-			if (ignorePosts==null)
-			{
-				ignorePosts=config.IgnorePostInputs.Trim().TrimStart('|').TrimEnd('|').Split('|');
-				HttpContext.Current.Cache.Add("SQLFilterModule_ignorePostInputsArr", ignorePosts, new System.Web.Caching.CacheDependency(configPath),
-					DateTime.Now.AddDays(1), TimeSpan.Zero,System.Web.Caching.CacheItemPriority.Normal,null);
-			}
+			ignorePosts=GetCachedList("SQLFilterModule_ignorePostInputsArr", config.IgnorePostInputs, configPath);
 			#endregion
 
 			// 过滤所有提交信息中是否含有非法关键字符
@@ -159,6 +140,22 @@ namespace Elsalin.Utils.Security
                 throw new SQLInjectionException(string.Format(formatHit, request.Url.AbsoluteUri, keyWordHit));
 			}
 			#endregion
+		}
+
+		/// <summary>
+		/// 读取缓存中的列表；没有时把以|分隔的配置值拆开放入缓存，随Web.Config变化失效。
+		/// 缓存只读一次，以免两次读取之间缓存过期
+		/// </summary>
+		private string[] GetCachedList(string cacheKey, string configValue, string configPath)
+		{
+			string[] list=(string[])HttpContext.Current.Cache[cacheKey];
+			if (list==null)
+			{
+				list=configValue.Trim().TrimStart('|').TrimEnd('|').Split('|');
+				HttpContext.Current.Cache.Add(cacheKey, list, new System.Web.Caching.CacheDependency(configPath),
+					DateTime.Now.AddDays(1), TimeSpan.Zero,System.Web.Caching.CacheItemPriority.Normal,null);
+			}
+			return list;
 		}
 
 		/// <summary>
