@@ -60,20 +60,12 @@ namespace Elsalin.Utils.User
                 ClientWebsiteLoginPreprocess(username, password);
         }
 
+        /// <summary>
+        /// 写入加密后的用户编号作为登录Cookie，同SetLoginProcessValue
+        /// </summary>
         public static void ClientWebsiteLoginProcess(string userid, bool isPersistent, string returnUrl)
         {
-             
-            HttpCookie cookie = new HttpCookie(AuthenProcessor.LoginCookieName, DESEncryptor.Encrypt(userid));
-            if (isPersistent)
-            {
-               cookie.Expires = DateTime.Now.AddYears(100);
-            }
-
-            HttpContext.Current.Response.Cookies.Set(cookie);
-            if (!string.IsNullOrEmpty(returnUrl))
-            {
-                HttpContext.Current.Response.Redirect(returnUrl);
-            }
+            SetLoginProcessValue(DESEncryptor.Encrypt(userid), isPersistent, returnUrl);
         }
 
         public static int CheckClientWebsiteLoginProcess()
